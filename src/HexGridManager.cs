@@ -69,7 +69,7 @@ public class HexGridManager : MonoBehaviour
         {
             for (int r = 0; r < 16; r++)
             {
-                if (hexGrid[c, r] != null && !hexGrid[c, r].GetComponent<Hex>().isChecked)
+                if (hexGrid[c, r] != null)
                 {
                     int number = hexGrid[c, r].GetComponent<Hex>().HexNumber;
                     List<(int c, int r)> group = new List<(int c, int r)>();
