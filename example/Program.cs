@@ -6,8 +6,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The console host: launches the game, turns typed commands into taps, clicks and frames, and prints the screen as
-/// text after each. PlayerPrefs live in PlayerPrefs.txt, or in the file that the first argument names.
+/// The console host: turns typed commands into taps, clicks and frames, and prints the screen as text after each.
 /// </summary>
 public static class Program
 {

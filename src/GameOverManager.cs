@@ -85,7 +85,7 @@ public class GameOverManager : MonoBehaviour
         reviveText.SetActive(true);
         reviveButton.SetActive(true);
         retryButton.SetActive(false);
-        StartCoroutine(CountRevive());
+        StartCoroutine("CountRevive");
     }
 
     public void OnReviveCountdownAnimationFinished()
@@ -95,6 +95,7 @@ public class GameOverManager : MonoBehaviour
 
     public void OnClickTapToContinueButton()
     {
+        StopCoroutine("CountRevive");
         tapToContinueButton.SetActive(false);
         reviveText.SetActive(false);
         reviveButton.SetActive(false);

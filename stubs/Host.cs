@@ -1,5 +1,4 @@
-// Stand-in for the Unity player around the game's scripts: frames of 1/60 s, taps, quitting, the network switch, the
-// scene load through the builder that the host gives, and PlayerPrefs kept in a key=value file that the host names.
+// Stand-in for the Unity player: frames of 1/60 s, taps, quitting, the network switch, scene loads, a PlayerPrefs file.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -145,7 +145,7 @@ public class MonoBehaviour : Behaviour
 {
     internal bool awake, started;
 
-    internal void Call(string method) => GetType()
+    internal object Call(string method) => GetType()
         .GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
         ?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
 
@@ -162,6 +162,11 @@ public class MonoBehaviour : Behaviour
 
     /// <summary>Runs to the first yield at once; the rest runs with the frames.</summary>
     public void StartCoroutine(IEnumerator routine) => Host.Run(this, routine);
+
+    public void StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Call(methodName));
+
+    // The compiler names a method's iterator "<method>d__N".
+    public void StopCoroutine(string methodName) => Host.routines.RemoveAll(r => r.owner == this && r.routine.GetType().Name.StartsWith($"<{methodName}>"));
 
     public void Invoke(string methodName, float time) => StartCoroutine(CallLater(methodName, time));
 

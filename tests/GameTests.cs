@@ -5,8 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Each test launches the example's scene with empty PlayerPrefs and plays it through the host's commands; being in one
-// class, they run one at a time, as the static engine stand-in needs.
+// Each test plays the example's scene with empty PlayerPrefs; one class, so one test at a time, as the stand-in needs.
 public class GameTests
 {
     private readonly string prefs = Path.GetTempFileName();
@@ -89,8 +88,8 @@ public class GameTests
     public void ContinueEndsTheGameAndRetryStartsANewOne()
     {
         Coins = 7;
-        Do("hex 0 0 1", "score 100", "show GameOverPanel", "click TapToContinue");
-        Assert.True(Shown("Retry") && !Shown("Revive") && !Playing);
+        Do("hex 0 0 1", "score 100", "show GameOverPanel", "click TapToContinue", "show ReviveText", "wait 1");
+        Assert.True(Shown("Retry") && Shown("Number5") && !Shown("Revive") && !Playing);
         Do("click Retry");
         Assert.Equal("coins:   7\nboard:   ", Line("coins") + "\n" + Line("board"));
         ScoreManager score = Get<ScoreManager>("Canvas");
