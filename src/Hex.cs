@@ -119,7 +119,7 @@ public class Hex : MonoBehaviour
             hex.transform.localScale = Vector3.zero;
             hex.transform.position = Vector3.zero;
             hex.transform.localPosition = Vector3.zero;
-            StartCoroutine(Apppear(hex.transform));
+            StartCoroutine(Appear(hex.transform));
         }
         else
         {
@@ -129,11 +129,11 @@ public class Hex : MonoBehaviour
             hex.transform.localScale = Vector3.zero;
             hex.transform.position = Vector3.zero;
             hex.transform.localPosition = Vector3.zero;
-            StartCoroutine(Apppear(hex.transform));
+            StartCoroutine(Appear(hex.transform));
         }
     }
 
-    private IEnumerator Apppear(Transform hex)
+    private IEnumerator Appear(Transform hex)
     {
         float t = 0;
         Vector3 startScale = hex.localScale;
@@ -183,7 +183,7 @@ public class Hex : MonoBehaviour
         DestroyHex();
     }
 
-    private bool IsHexNumberExist(int hNumber)
+    private bool IsHexNumberExist(int number)
     {
         int count = 0;
         // Counts siblings under the same parent only, so a tile with no parent throws here.
@@ -191,7 +191,7 @@ public class Hex : MonoBehaviour
         {
             if (child.gameObject != gameObject)
             {
-                if (child.GetComponent<Hex>().hexNumber == hNumber)
+                if (child.GetComponent<Hex>().hexNumber == number)
                 {
                     count++;
                 }
