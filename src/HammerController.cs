@@ -108,7 +108,7 @@ public class HammerController : MonoBehaviour
         // armed.
         if (Input.GetMouseButtonDown(0) && clicked)
         {
-            bool flag = false;
+            bool hit = false;
 
             Vector2 target = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // The 7 by 16 bounds must match hexGridManager.hexGrid's dimensions.
@@ -139,7 +139,7 @@ public class HammerController : MonoBehaviour
                                 .position = (Vector2)Camera.main.WorldToScreenPoint(new Vector2(
                                     hexGridManager.hexGrid[c, r].position.x + 0.5f, hexGridManager.hexGrid[c, r].position.y + 0.4f));
                             StartCoroutine(MoveTargetPosition(c, r));
-                            flag = true;
+                            hit = true;
                             GameManager.Instance.IsPowerUpAble = true;
 
                             usedWithRV = false;
@@ -151,7 +151,7 @@ public class HammerController : MonoBehaviour
             }
 
             // A tap that misses every hex disarms the hammer after 0.1 s.
-            if (!flag)
+            if (!hit)
             {
                 Invoke("Unclick", 0.1f);
             }
