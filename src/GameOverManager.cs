@@ -50,7 +50,7 @@ public class GameOverManager : MonoBehaviour
         reviveButton.SetActive(false);
         retryButton.SetActive(false);
 
-        StartCoroutine(counterSt());
+        StartCoroutine(CountUpScore());
 
         // The best score must be compared before StoreBestAndLastScore runs, otherwise Score would
         // never exceed it.
@@ -61,7 +61,7 @@ public class GameOverManager : MonoBehaviour
         }
         else
         {
-            bestScoreText.text = "最高纪录  " + scoreManager.GetBestScore().ToString(); ;
+            bestScoreText.text = "最高纪录  " + scoreManager.GetBestScore().ToString();
         }
 
         // Revive is offered once per game and only when the score reaches 35% of GetBestScore24,
@@ -171,7 +171,7 @@ public class GameOverManager : MonoBehaviour
     /// Counts the displayed score up from 0 over about half a second (t grows by 2 per second of
     /// frame time).
     /// </summary>
-    private IEnumerator counterSt()
+    private IEnumerator CountUpScore()
     {
         float t = 0;
         while (t < 1f)

@@ -14,7 +14,7 @@ public class HammerXController : MonoBehaviour
     // Start is called before the first frame update
     private void Start()
     {
-        color = GetComponent<SpriteRenderer>().color; ;
+        color = GetComponent<SpriteRenderer>().color;
     }
 
     // Update is called once per frame
